@@ -60,6 +60,7 @@ namespace Zalrinor.ViewModels
 
                 AppHelper.DetailsPage.ViewModel.CartCount = 0;
 
+                AppHelper.DetailsPage.ProductsPage.ViewModel.CampaignsPageIndex = 0;
                 await AppHelper.DetailsPage.ProductsPage.ViewModel.GetCampaigns();
 
                 CartSummaryItems.Clear();
@@ -257,6 +258,7 @@ namespace Zalrinor.ViewModels
             IsBusy = false;
 
             // Campaigns are reloaded so quantities in the product lists match the changed cart.
+            AppHelper.DetailsPage.ProductsPage.ViewModel.CampaignsPageIndex = 0;
             await AppHelper.DetailsPage.ProductsPage.ViewModel.GetCampaigns();
         }
     }

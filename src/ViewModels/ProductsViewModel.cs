@@ -15,11 +15,6 @@ namespace Zalrinor.ViewModels
     public class ProductsViewModel : BaseViewModel
     {
         private readonly IRestService _restService;
-        /// <summary>
-        /// Marks an in-flight search as superseded so its late results are discarded instead of
-        /// appended.
-        /// </summary>
-        private bool _searchCancelled ;
         private CancellationTokenSource _source;
 
         public int PageIndex { get; set; }
@@ -90,11 +85,12 @@ namespace Zalrinor.ViewModels
         }
 
         /// <summary>
-        /// Unlike GetProducts and Search, this does not set Mode, so the caller must set
-        /// Mode.Campaigns for scrolling to keep paging campaigns.
+        /// Sets the mode to Campaigns so scrolling keeps paging campaigns, as GetProducts does for
+        /// categories.
         /// </summary>
         public async Task GetCampaigns()
         {
+            Mode = Mode.Campaigns;
             Title = "Campaigns";
             if (CampaignsPageIndex == 0)
             {
@@ -133,7 +129,6 @@ namespace Zalrinor.ViewModels
             if (_source != null)
             {
                 _source.Cancel();
-                _searchCancelled = true;
             }
 
             if (!searchMore)
@@ -148,8 +143,8 @@ namespace Zalrinor.ViewModels
                 return;
             }
             _source = new CancellationTokenSource();
-            // Reset after creating the new token so only an older request sees the cancelled flag.
-            _searchCancelled = false;
+            // Each request keeps its own token, so only an older request sees itself cancelled.
+            var token = _source.Token;
 
             List<UI.Web.Models.Api.ProductModel> all;
             try
@@ -160,7 +155,7 @@ namespace Zalrinor.ViewModels
                     PageIndex = SearchPageIndex,
                     PageSize = 20
                 };
-                all = await _restService.Search(searchInput, HttpCompletionOption.ResponseContentRead, _source.Token);
+                all = await _restService.Search(searchInput, HttpCompletionOption.ResponseContentRead, token);
             }
             catch (Exception)
             {
@@ -171,7 +166,7 @@ namespace Zalrinor.ViewModels
             
             // If a newer search started while this one awaited, its results are dropped so pages
             // from two keys are not mixed.
-            if (_searchCancelled)
+            if (token.IsCancellationRequested)
             {
                 IsBusy = false;
                 return;

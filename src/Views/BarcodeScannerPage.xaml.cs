@@ -75,9 +75,9 @@ namespace Zalrinor.Views
                     await Navigation.PopAsync();
 	                _loadScanner = true;
 	                var productDetailsPage = new ProductDetailsPage { Ean = result.Text };
-                    // Opening the details page from a scan adds the product to the cart
-                    // automatically.
-                    productDetailsPage.ViewModel.AutoAddItemsOnScan = true;
+                    // The auto-add switch decides whether the scan also adds the product to the
+                    // cart.
+                    productDetailsPage.ViewModel.AutoAddItemsOnScan = viewModel.AutoAddItems;
 	                await Navigation.PushAsync(productDetailsPage);
 	                // Reset only after navigation, so a result that arrives during the transition
 	                // is dropped.
