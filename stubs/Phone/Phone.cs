@@ -145,7 +145,7 @@ public class Phone
                 text.Append(Number(toggle.IsToggled ? "on" : "off", _ => toggle.IsToggled = !toggle.IsToggled));
                 break;
             case Entry entry:
-                text.Append(Number(entry.Text ?? "____", typed => { Type(entry, typed); entry.SendCompleted(); }));
+                text.Append(Number(string.IsNullOrEmpty(entry.Text) ? "____" + entry.Placeholder : entry.Text, typed => { Type(entry, typed); entry.SendCompleted(); }));
                 break;
             case SearchBar bar:
                 text.Append(Number("search: " + bar.Text, typed => { Type(bar, typed); ((ISearchBarController)bar).OnSearchButtonPressed(); }));
