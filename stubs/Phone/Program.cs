@@ -10,10 +10,10 @@ for (var line = Console.ReadLine(); line != null && line.Trim() != "quit"; line 
     try
     {
         phone.Command(line);
+        Console.Write(phone.Settle());
     }
     catch (Exception e)
     {
         Console.WriteLine("error: " + e.Message);
     }
-    Console.Write(phone.Settle());
 }
