@@ -120,6 +120,7 @@ namespace Zalrinor.ViewModels
 
             Details = details;
             Quantity = details.Quantity;
+            _productNotFound = false;
 
             OnPropertyChanged("Details");
             OnPropertyChanged("AddRemoveVisible");
@@ -151,10 +152,10 @@ namespace Zalrinor.ViewModels
             };
 
             // Marks not-found so both the add/remove and shop buttons stay hidden for the
-            // placeholder.
+            // placeholder, and are shown again for a product found later.
+            _productNotFound = details == null;
             if (details == null)
             {
-                _productNotFound = true;
                 OnPropertyChanged("Ean");
             }
             else if (AutoAddItemsOnScan)

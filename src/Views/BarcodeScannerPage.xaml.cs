@@ -37,7 +37,6 @@ namespace Zalrinor.Views
 
             if (_showScanner == false) return;
 
-            // The options object is built here but is not passed to the scanner page.
             var options = new ZXing.Mobile.MobileBarcodeScanningOptions
 	            {
 	                AutoRotate = false,
@@ -51,7 +50,7 @@ namespace Zalrinor.Views
 	                TryHarder = true,
 	            };
 
-	        var scanPage = new ZXingScannerPage();
+	        var scanPage = new ZXingScannerPage(options);
             ScannerPage = scanPage;
 	        scanPage.DefaultOverlayShowFlashButton = true;
 	        // Hide Navigation Bar

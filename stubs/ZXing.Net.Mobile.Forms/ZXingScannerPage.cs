@@ -13,7 +13,8 @@ namespace ZXing.Net.Mobile.Forms
 
         public bool DefaultOverlayShowFlashButton { get; set; }
 
-        public ZXingScannerPage()
+        // The options tune how camera frames are decoded; a typed code needs no decoding.
+        public ZXingScannerPage(ZXing.Mobile.MobileBarcodeScanningOptions options = null)
         {
             Title = "Skanner";
             var camera = new Entry { Placeholder = "Streckkod" };

@@ -5,6 +5,7 @@ using Xunit;
 using Zalrinor.Models;
 using Zalrinor.Phone;
 using Zalrinor.ViewModels;
+using Zalrinor.Views;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -223,7 +224,7 @@ public class AppTests(Server server) : IClassFixture<Server>
     }
 
     [Fact]
-    public void Scan_AnUnknownCodeShowsThePlaceholderWithTheCode_AndHidesBothButtons()
+    public void Scan_AnUnknownCodeShowsThePlaceholderWithTheCode_AndHidesBothButtonsUntilAFoundProductLoads()
     {
         Start();
         Command("tab 2");
@@ -231,6 +232,12 @@ public class AppTests(Server server) : IClassFixture<Server>
 
         Assert.Contains("(image NotFound.png)\nProdukten hittades inte :-(\n999\n", screen);
         Assert.DoesNotContain("[1:", screen);
+
+        var details = ((ProductDetailsPage)_phone.Shown).ViewModel;
+        _phone.MainThread.Post(async _ => await details.Load("7310000000024"), null);
+        Assert.Contains("Mellanmjölk\nArla, 150cl\n[1: -]  1  [2: +]", _phone.Settle());
+        _phone.MainThread.Post(async _ => { await details.Load("999"); await details.Load(1); }, null);
+        Assert.Contains("Apelsinjuice\nBravo, 100cl\n16.10 kr\n[1: Köp]", _phone.Settle());
     }
 
     [Fact]
