@@ -9,7 +9,7 @@ namespace Zalrinor.ViewModels
     {
         #region PrivateProperties
 
-        private readonly RESTServices.IRestService _resetService;
+        private readonly RESTServices.IRestService _restService;
 
         #endregion
 
@@ -26,7 +26,7 @@ namespace Zalrinor.ViewModels
 
         public SettingsViewModel()
         {
-            _resetService = AppHelper.RestService;
+            _restService = AppHelper.RestService;
             DeliveryStatuses = new ObservableCollection<DeliveryStatusModel>();
         }
 
@@ -39,7 +39,7 @@ namespace Zalrinor.ViewModels
             if(string.IsNullOrEmpty(postalCode) || postalCode.Length < 5)
                 return null;
             
-            var result = await _resetService.SetPostalCode(postalCode);
+            var result = await _restService.SetPostalCode(postalCode);
 
             // An empty error means success: the postal code and delivery list are replaced with
             // the server's values.
@@ -75,7 +75,7 @@ namespace Zalrinor.ViewModels
         {
             IsBusy = true;
 
-            var result = await _resetService.GetDeliveryStatus();
+            var result = await _restService.GetDeliveryStatus();
 
             PostalCode = result.PostalCode;
 
