@@ -144,7 +144,7 @@ namespace Zalrinor.ViewModels
                         x.CartItem = newItem;
                 });
                 // New rows get a back reference to this view model so their commands can call
-                // Inrcement and Decrement.
+                // Increment and Decrement.
                 itemsToAdd.ForEach(x => CartItems.Add(new WebShopCartItemViewModel
                 {
                     CartItem = x,
@@ -235,7 +235,7 @@ namespace Zalrinor.ViewModels
             await LoadWebShopCart(Cart.WebShopId);
         }
 
-        public async Task Inrcement(int productId)
+        public async Task Increment(int productId)
         {
             var cart = await AppHelper.RestService.AddToCart(new CartItemModel
             {
@@ -284,7 +284,7 @@ namespace Zalrinor.ViewModels
         {
             AddMore = new Command(async () =>
             {
-                await CartViewModel.Inrcement(CartItem.ProductId);
+                await CartViewModel.Increment(CartItem.ProductId);
             });
 
             Remove = new Command(async () =>
