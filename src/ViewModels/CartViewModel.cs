@@ -162,9 +162,7 @@ namespace Zalrinor.ViewModels
         public WebShopCartViewModel()
         {
             // Assigning an empty cart first gives Cart a non-null value before any load completes.
-            var cart = new WebShopCartModel { CartItems = new List<WebShopCartItemModel>() };
-
-            Cart = cart;
+            Cart = new WebShopCartModel { CartItems = new List<WebShopCartItemModel>() };
             // Replaces the collection the Cart setter just created, leaving an empty list.
             CartItems = new ObservableCollection<WebShopCartItemViewModel>();
 
